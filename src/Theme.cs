@@ -79,7 +79,7 @@ namespace Messi2026
                 // A value without an offset or "Z" parses with Kind Unspecified, and ToLocalTime
                 // treats that as UTC, so "2026-06-11T19:00:00" is shifted by the local UTC offset.
                 // Text that doesn't parse gives null, the same as an empty CountdownTo.
-                return DateTime.TryParse(CountdownTo, null, System.Globalization.DateTimeStyles.RoundtripKind, out var t) ? t.ToLocalTime() : (DateTime?)null;
+                return DateTime.TryParse(CountdownTo, null, System.Globalization.DateTimeStyles.RoundtripKind, out var t) ? t.ToLocalTime() : null;
             }
         }
 
